@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// Matched by name only, so the constructor ignores its type argument and stores nothing.
+/// </summary>
+public sealed class MonoPInvokeCallbackAttribute : Attribute
+{
+    public MonoPInvokeCallbackAttribute(Type type)
+    {
+    }
+}
