@@ -8,8 +8,7 @@ public class GoogleAdMobile : MonoBehaviour
     private void Start()
 
     {
-
-        
+        RequestBanner();
     }
     private void RequestBanner()
     {

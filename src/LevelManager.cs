@@ -59,7 +59,7 @@ public class LevelManager : MonoBehaviour
        
         lock1++;
         Debug.Log("lock1  is "+lock1);
-        for (int i = 0; i < lock1; i++)
+        for (int i = 0; i <= lock1; i++)
         {
             levelBtn[i].interactable = true;
         }

@@ -103,6 +103,8 @@ public class PuaseMenu : MonoBehaviour
     }
     public void Again()
     {
+        Time.timeScale = 1f;
+        gameIsPuase = false;
         SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
     }
     private void RequestInterstitial()
