@@ -299,13 +299,13 @@ namespace UnityEngine
             Input.mousePosition = screenPoint;
             pressed = Overlapping(Camera.main.ScreenToWorldPoint(screenPoint), Vector2.zero)
                 .OrderBy(c => c.transform.position.z).FirstOrDefault()?.gameObject;
-            pressed?.components.OfType<MonoBehaviour>().ToList().ForEach(b => Send(b, "OnMouseDown"));
+            SendToObject(pressed, "OnMouseDown");
         }
 
         /// <summary>Sends OnMouseUp to the object that the press hit.</summary>
         public static void Release()
         {
-            pressed?.components.OfType<MonoBehaviour>().ToList().ForEach(b => Send(b, "OnMouseUp"));
+            SendToObject(pressed, "OnMouseUp");
             pressed = null;
         }
 
@@ -316,6 +316,9 @@ namespace UnityEngine
 
         private static List<MonoBehaviour> Behaviours() =>
             objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+
+        private static void SendToObject(GameObject o, string message) =>
+            o?.components.OfType<MonoBehaviour>().ToList().ForEach(b => Send(b, message));
 
         private static void Send(MonoBehaviour b, string message) =>
             b.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
