@@ -135,6 +135,8 @@ public partial class Game : MonoBehaviour {
             }
 
             max_success = true;
+            maxPieceX = 0;
+            maxPieceY = 0;
 
             // Greedy first-fit packing in column-major order. One piece that does not fit fails
             // the whole attempt and zooms out by 1.
@@ -159,6 +161,7 @@ public partial class Game : MonoBehaviour {
                 if (!isSet) {
                     max_success = false;
                     Camera.main.orthographicSize += 1f;
+                    break;
                 }
             }
         }

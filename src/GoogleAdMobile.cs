@@ -22,4 +22,9 @@ public class GoogleAdMobile : MonoBehaviour
 
     }
 
+    private void OnDestroy()
+    {
+        bannerView.Destroy();
+    }
+
 }

@@ -30,8 +30,8 @@ public class PuaseMenu : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // This is polled every frame, and the flag stays set until SceneLoader or NextLevel clears
-        // it.
+        // This is polled every frame, and the flag stays set until SceneLoader, NextLevel or Again
+        // clears it.
         if(Winner.puzzleHasSolved)
         {
             winnerMenuUI.SetActive(true);
@@ -105,6 +105,7 @@ public class PuaseMenu : MonoBehaviour
     {
         Time.timeScale = 1f;
         gameIsPuase = false;
+        Winner.puzzleHasSolved = false;
         SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
     }
     private void RequestInterstitial()

@@ -131,7 +131,7 @@ public class UIManager : MonoBehaviour
 
 
     /// <summary>
-    /// The banner is requested once, when the menu starts.
+    /// The banner is requested once, when the menu starts, and destroyed with the menu.
     /// </summary>
     private void RequestBanner()
     {
@@ -142,5 +142,10 @@ public class UIManager : MonoBehaviour
             AdRequest request = new AdRequest.Builder().Build();
             bannerView.LoadAd(request);
         
+    }
+
+    private void OnDestroy()
+    {
+        bannerView.Destroy();
     }
 }

@@ -31,6 +31,8 @@ namespace GoogleMobileAds.Api
         public BannerView(string adUnitId, AdSize adSize, AdPosition position) { this.adUnitId = adUnitId; }
 
         public void LoadAd(AdRequest request) => Console.WriteLine("banner " + adUnitId + " loaded");
+
+        public void Destroy() => Console.WriteLine("banner " + adUnitId + " destroyed");
     }
 
     public class InterstitialAd

@@ -20,7 +20,7 @@ namespace UnityEngine.SceneManagement
         /// <summary>Removes every object of the current scene and builds the scene at that index.</summary>
         public static void LoadScene(int sceneBuildIndex)
         {
-            Engine.objects.Clear();
+            Engine.Unload();
             active = sceneBuildIndex;
             builders[sceneBuildIndex]();
         }

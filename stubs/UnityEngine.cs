@@ -293,6 +293,13 @@ namespace UnityEngine
                 Send(b, "Update");
         }
 
+        /// <summary>Sends OnDestroy to each started behaviour and removes every object.</summary>
+        internal static void Unload()
+        {
+            Behaviours().Where(b => b.started).ToList().ForEach(b => Send(b, "OnDestroy"));
+            objects.Clear();
+        }
+
         /// <summary>Sends OnMouseDown to the nearest collider under the screen point.</summary>
         public static void Press(Vector3 screenPoint)
         {

@@ -103,16 +103,23 @@ public class GameTests
     }
 
     [Fact]
-    public void ALevelButtonOpensThatLevelWithItsNumberInTheTier()
+    public void ALevelButtonOpensThatLevelWithItsNumberInTheTierAndItsPiecesCentred()
     {
-        PlayerPrefs.SetInt("NormalLevelLock", 48);
+        PlayerPrefs.SetInt("NormalLevelLock", 74);
         Program.Boot();
-        Run("click Level50");
-        Assert.Equal(49, PlayerPrefs.GetInt("le"));
-        Assert.Equal("2", Find("LevelNumber").GetComponent<Text>().text);
+        Run("click Level76");
+        Assert.Equal(75, PlayerPrefs.GetInt("le"));
+        Assert.Equal("28", Find("LevelNumber").GetComponent<Text>().text);
         Assert.NotNull(Find("bg-3-2"));
         Assert.Null(Find("bg-4-0"));
         Assert.NotNull(Find("piece#3"));
+        // This level takes more than one packing attempt, and an earlier one used more columns.
+        float Middle(string prefix)
+        {
+            List<float> xs = Engine.objects.Where(o => o.name.StartsWith(prefix)).Select(o => o.transform.position.x).ToList();
+            return (xs.Min() + xs.Max()) / 2;
+        }
+        Assert.Equal(Middle("bg-"), Middle("bl-"), 3);
     }
 
     [Fact]
@@ -154,8 +161,11 @@ public class GameTests
     [Fact]
     public void AgainReloadsTheLevelUnpausedAndMenuGoesBack()
     {
-        Run("click Level1", "drag bl-2-0-0 bg-2-0", "click Pause", "click Again");
+        Run("click Level1");
+        Run(Solution());
+        Run("click Pause", "click Again");
         Assert.Null(Find("PausePanel"));
+        Assert.Null(Find("WinnerPanel"));
         Assert.NotEqual(Find("bg-2-0").transform.position.y, Find("bl-2-0-0").transform.position.y);
         Assert.Contains("play drop", Run("drag bl-2-0-0 bg-2-0"));
         Assert.Contains("interstitial YOUR_INTERSTITIAL_AD_UNIT_ID shown", Run("click Pause", "click Menu"));
@@ -173,9 +183,12 @@ public class GameTests
     }
 
     [Fact]
-    public void TheLevelSceneRequestsTheTestBanner()
+    public void EachSceneDestroysItsBannerOnLeavingAndTheLevelRequestsTheTestBanner()
     {
-        Assert.Contains("banner ca-app-pub-3940256099942544/6300978111 loaded", Run("click Level1"));
+        string shown = Run("click Level1");
+        Assert.Contains("banner YOUR_BANNER_AD_UNIT_ID destroyed", shown);
+        Assert.Contains("banner ca-app-pub-3940256099942544/6300978111 loaded", shown);
+        Assert.Contains("banner ca-app-pub-3940256099942544/6300978111 destroyed", Run("click Pause", "click Again"));
     }
 
     [Fact]
