@@ -293,7 +293,7 @@ namespace UnityEngine
                 Send(b, "Update");
         }
 
-        /// <summary>Sends OnDestroy to each started behaviour and removes every object.</summary>
+        /// <summary>Sends OnDestroy to each active, started behaviour and removes every object.</summary>
         internal static void Unload()
         {
             Behaviours().Where(b => b.started).ToList().ForEach(b => Send(b, "OnDestroy"));
