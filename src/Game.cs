@@ -22,6 +22,8 @@ public partial class Game : MonoBehaviour {
 
     public int nextlvl;
     public int m=0;
+    public int n=0;
+    public int o=0;
 
     private Vector3 bottomLeft;
     private Vector3 topRight;

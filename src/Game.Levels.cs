@@ -2,9 +2,6 @@ using UnityEngine;
 
 public partial class Game : MonoBehaviour
 {
-    public int n=0;
-    public int o=0;
-
     /// <summary>
     /// The 144 levels, one a line: 0-47 easy, 48-95 normal, 96-143 hard.
     /// </summary>
