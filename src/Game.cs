@@ -21,9 +21,9 @@ public partial class Game : MonoBehaviour {
     public float leftMargin;
 
     public int nextlvl;
-    public int m=0;
-    public int n=0;
-    public int o=0;
+    public int counterEasy=0;
+    public int counterNormal=0;
+    public int counterHard=0;
 
     private Vector3 bottomLeft;
     private Vector3 topRight;
@@ -511,30 +511,30 @@ public partial class Game : MonoBehaviour {
                 // Levels 0-47 are easy, 48-95 normal and 96-143 hard. Each counter starts at its
                 // tier's first level and advances when a level at or above it in that tier is
                 // solved. Replaying an earlier level leaves the counter unchanged.
-                m = PlayerPrefs.GetInt("CounterEasy",0);
-                n = PlayerPrefs.GetInt("CounterNormal", 48);
-                o = PlayerPrefs.GetInt("CounterHard", 96);
-                Debug.Log(m);
-                if ((nextlvl >= m) && (nextlvl<48))
+                counterEasy = PlayerPrefs.GetInt("CounterEasy",0);
+                counterNormal = PlayerPrefs.GetInt("CounterNormal", 48);
+                counterHard = PlayerPrefs.GetInt("CounterHard", 96);
+                Debug.Log(counterEasy);
+                if ((nextlvl >= counterEasy) && (nextlvl<48))
                 {
                     Winner.easyLvlLock = nextlvl;
-                    m += 1;
-                    PlayerPrefs.SetInt("CounterEasy", m);
+                    counterEasy += 1;
+                    PlayerPrefs.SetInt("CounterEasy", counterEasy);
                     PlayerPrefs.SetInt("EasyLevelLock", Winner.easyLvlLock);
                 }
-                if ((nextlvl >= n) && (nextlvl < 96))
+                if ((nextlvl >= counterNormal) && (nextlvl < 96))
                 {
                     Debug.Log(nextlvl);
                     Winner.normalLvlLock = nextlvl;
-                    n += 1;
-                    PlayerPrefs.SetInt("CounterNormal", n);
+                    counterNormal += 1;
+                    PlayerPrefs.SetInt("CounterNormal", counterNormal);
                     PlayerPrefs.SetInt("NormalLevelLock", Winner.normalLvlLock);
                 }
-                if ((nextlvl >= o) && (nextlvl<144))
+                if ((nextlvl >= counterHard) && (nextlvl<144))
                 {
                     Winner.hardLvlLock = nextlvl;
-                    o += 1;
-                    PlayerPrefs.SetInt("CounterHard", o);
+                    counterHard += 1;
+                    PlayerPrefs.SetInt("CounterHard", counterHard);
                     PlayerPrefs.SetInt("HardLevelLock", Winner.hardLvlLock);
                 }
 
