@@ -486,22 +486,21 @@ public partial class Game : MonoBehaviour {
                 map[bg.Value.x][bg.Value.y] = pieceNumber;
             }
 
-            // Despite its name, hasEmpty ends true only when no cell is 0, meaning the board is
-            // full and the puzzle is solved.
-            bool hasEmpty = true;
+            // boardIsFull ends true only when no cell is 0, meaning the puzzle is solved.
+            bool boardIsFull = true;
             for (int i = 0; i < map.Length; i++) {
                 for (int j = 0; j < map[i].Length; j++) {
                     if (map[i][j] == 0) {
-                        hasEmpty = false;
+                        boardIsFull = false;
                         break;
                     }
                 }
-                if(!hasEmpty) {
+                if(!boardIsFull) {
                     break;
                 }
             }
 
-            if (hasEmpty) {
+            if (boardIsFull) {
                 Debug.Log("Hooraaa!!!!");
                 RequestInterstitial();
                 Winner.puzzleHasSolved = true;
