@@ -22,9 +22,9 @@ public class LevelManager : MonoBehaviour
     public Game game;
     public ApplicationModel state;
 
-    int lock1;
-    int lock2;
-    int lock3;
+    int easyLevelLock;
+    int normalLevelLock;
+    int hardLevelLock;
 
 
     // Start is called before the first frame update
@@ -57,17 +57,17 @@ public class LevelManager : MonoBehaviour
         }
 
        
-        lock1++;
-        Debug.Log("lock1  is "+lock1);
-        for (int i = 0; i <= lock1; i++)
+        easyLevelLock++;
+        Debug.Log("easyLevelLock  is "+easyLevelLock);
+        for (int i = 0; i <= easyLevelLock; i++)
         {
             levelBtn[i].interactable = true;
         }
 
         // The stored value is the last unlocked index, and the loop bound is inclusive. The
         // default 47 becomes 48, so only button 48 is enabled.
-        lock2++;
-        for (int i = 48; i <= lock2; i++)
+        normalLevelLock++;
+        for (int i = 48; i <= normalLevelLock; i++)
         {
             levelBtn[i].interactable = true;
 
@@ -75,8 +75,8 @@ public class LevelManager : MonoBehaviour
 
         // The default 95 becomes 96, enabling only button 96. The break keeps the index below 144,
         // the total button count.
-        lock3++;
-        for (int i = 96; i <= lock3; i++)
+        hardLevelLock++;
+        for (int i = 96; i <= hardLevelLock; i++)
         {
             if (i == 144)
             {
@@ -115,9 +115,9 @@ public class LevelManager : MonoBehaviour
     {
         // The normal and hard defaults sit one before each tier's first button, which are 48 and
         // 96.
-        lock1 = PlayerPrefs.GetInt("EasyLevelLock",-1);
-       lock2=  PlayerPrefs.GetInt("NormalLevelLock",47);
-        lock3 = PlayerPrefs.GetInt("HardLevelLock", 95);
+        easyLevelLock = PlayerPrefs.GetInt("EasyLevelLock",-1);
+       normalLevelLock=  PlayerPrefs.GetInt("NormalLevelLock",47);
+        hardLevelLock = PlayerPrefs.GetInt("HardLevelLock", 95);
 
     }
 
