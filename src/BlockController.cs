@@ -22,7 +22,7 @@ class BlockController : MonoBehaviour
 
     void OnMouseDown()
     {
-        if (!Winner.puzzleHasSolved && !PuaseMenu.gameIsPuase)
+        if (!Winner.puzzleHasSolved && !PuaseMenu.gameIsPaused)
         {
             firstPos = transform.parent.position;
             // The grab depth is stored so every dragged frame casts the pointer ray to the same

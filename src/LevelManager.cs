@@ -30,7 +30,7 @@ public class LevelManager : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        PuaseMenu.gameIsPuase = false;
+        PuaseMenu.gameIsPaused = false;
 
         LoadData();
         

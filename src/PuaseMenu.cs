@@ -7,7 +7,7 @@ public class PuaseMenu : MonoBehaviour
 {
     public int level;
 
-    public static bool gameIsPuase;
+    public static bool gameIsPaused;
     public GameObject puaseMenuUI;
     public GameObject winnerMenuUI;
 
@@ -43,23 +43,23 @@ public class PuaseMenu : MonoBehaviour
     {
          puaseMenuUI.SetActive(false);
         Time.timeScale = 1f;
-        gameIsPuase = false;
+        gameIsPaused = false;
     }
     public void Puase()
     {
-        if (gameIsPuase == false)
+        if (gameIsPaused == false)
         {
             puaseMenuUI.SetActive(true);
             // A time scale of zero freezes time-based updates while paused. Each exit path sets it
             // back to 1.
             Time.timeScale = 0f;
-            gameIsPuase = true;
+            gameIsPaused = true;
         }
         else
         {
             puaseMenuUI.SetActive(false);
             Time.timeScale = 1f;
-            gameIsPuase = false;
+            gameIsPaused = false;
         }
         
     }
@@ -104,7 +104,7 @@ public class PuaseMenu : MonoBehaviour
     public void Again()
     {
         Time.timeScale = 1f;
-        gameIsPuase = false;
+        gameIsPaused = false;
         Winner.puzzleHasSolved = false;
         SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
     }
