@@ -377,10 +377,9 @@ public partial class Game : MonoBehaviour {
             foreach (var combination in groups) {
                 if (combination.Count == i) {
                     foreach (Point p in values) {
-                        var n = new KeyValuePair<Point, Point>(key, p);
-                        var ccFlat = new List<KeyValuePair<Point, Point>>(combination);
-                        ccFlat.Add(n);
-                        newCombos.Add(ccFlat);
+                        var extended = new List<KeyValuePair<Point, Point>>(combination);
+                        extended.Add(new KeyValuePair<Point, Point>(key, p));
+                        newCombos.Add(extended);
                     }
                 }
             }
@@ -481,7 +480,6 @@ public partial class Game : MonoBehaviour {
             pieceTransform.position += dPos;
             pieceTransform.position = new Vector3(pieceTransform.position.x, pieceTransform.position.y, -0.1f);
 
-            Piece currentPiece = pieces[pieceNumber - 1];
             foreach (var bg in right_groups[index]) {
                 map[bg.Value.x][bg.Value.y] = pieceNumber;
             }
