@@ -82,7 +82,7 @@ public partial class Game : MonoBehaviour {
         Camera.main.orthographicSize = 1f;
         while (!max_success) {
 
-            bottomLeft = Camera.main.ScreenToWorldPoint(new Vector3(0, 0, 0));
+            bottomLeft = Camera.main.ScreenToWorldPoint(Vector3.zero);
             bottomLeft.y += bottomMargin;
             bottomLeft.x += leftMargin;
 

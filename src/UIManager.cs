@@ -34,49 +34,49 @@ public class UIManager : MonoBehaviour
     {
 
        Menu.DOAnchorPos(new Vector2(-500, 0), 0.25f);
-       Dificulty.DOAnchorPos(new Vector2(0, 0), 0.25f);
+       Dificulty.DOAnchorPos(Vector2.zero, 0.25f);
         
     }
 
     public void BackBtn()
     {
-        Menu.DOAnchorPos(new Vector2(0, 0), 0.25f);
+        Menu.DOAnchorPos(Vector2.zero, 0.25f);
         Dificulty.DOAnchorPos(new Vector2(-500, 0), 0.25f);
     }
     public void BackBtn1()
     {
-        Dificulty.DOAnchorPos(new Vector2(0, 0), 0.25f);
+        Dificulty.DOAnchorPos(Vector2.zero, 0.25f);
         // The delay holds the easy page in place until the difficulty panel has finished sliding
         // back.
         Easylevel1.DOAnchorPos(new Vector2(0, 820f), 0.25f).SetDelay(0.25f);
     }
     public void BackBtn2()
     {
-        Easylevel1.DOAnchorPos(new Vector2(0, 0), 0.25f);
+        Easylevel1.DOAnchorPos(Vector2.zero, 0.25f);
         Easylevel2.DOAnchorPos(new Vector2(977, 3), 0.25f).SetDelay(0.25f);
 
     }
     public void BackBtn3()
     {
-        Dificulty.DOAnchorPos(new Vector2(0, 0), 0.25f);
+        Dificulty.DOAnchorPos(Vector2.zero, 0.25f);
         NormalLevel1.DOAnchorPos(new Vector2(0, -820f), 0.25f);
 
     }
     public void BackBtn4()
     {
         NormalLevel2.DOAnchorPos(new Vector2(-977, 3), 0.25f);
-        NormalLevel1.DOAnchorPos(new Vector2(0, 0f), 0.25f);
+        NormalLevel1.DOAnchorPos(Vector2.zero, 0.25f);
 
     }
     public void BackBtn5()
     {
-        Dificulty.DOAnchorPos(new Vector2(0, 0), 0.25f);
+        Dificulty.DOAnchorPos(Vector2.zero, 0.25f);
         HardLevel1.DOAnchorPos(new Vector2(1460, 0f), 0.25f);
 
     }
     public void BackBtn6()
     {
-        HardLevel1.DOAnchorPos(new Vector2(0, 0), 0.25f);
+        HardLevel1.DOAnchorPos(Vector2.zero, 0.25f);
         HardLevel2.DOAnchorPos(new Vector2(-1460f, 0f), 0.25f);
 
     }
@@ -86,7 +86,7 @@ public class UIManager : MonoBehaviour
         // The difficulty panel exits up for easy, down for normal and right for hard. The matching
         // back buttons return it from those directions.
         Dificulty.DOAnchorPos(new Vector2(0, 820f), 0.25f);
-        Easylevel1.DOAnchorPos(new Vector2(0, 0f), 0.25f);
+        Easylevel1.DOAnchorPos(Vector2.zero, 0.25f);
     }
     /// <summary>
     /// Page one parks at 977,3, the same spot BackBtn2 sends page two to. Keep these offsets in
@@ -95,11 +95,11 @@ public class UIManager : MonoBehaviour
     public void NextBtn()
     {
         Easylevel1.DOAnchorPos(new Vector2(977, 3f), 0.25f);
-        Easylevel2.DOAnchorPos(new Vector2(0, 0f), 0.25f);
+        Easylevel2.DOAnchorPos(Vector2.zero, 0.25f);
     }
     public void NextBtn1()
     {
-        NormalLevel2.DOAnchorPos(new Vector2(0, 0), 0.25f);
+        NormalLevel2.DOAnchorPos(Vector2.zero, 0.25f);
         NormalLevel1.DOAnchorPos(new Vector2(-977, 3), 0.25f);
 
     }
@@ -109,7 +109,7 @@ public class UIManager : MonoBehaviour
     /// </summary>
     public void NextBtn2()
     {
-        HardLevel2.DOAnchorPos(new Vector2(0, 0), 0.25f);
+        HardLevel2.DOAnchorPos(Vector2.zero, 0.25f);
         HardLevel1.DOAnchorPos(new Vector2(-1460, 0), 0.25f);
 
     }
@@ -117,14 +117,14 @@ public class UIManager : MonoBehaviour
     public void NormalLvl1()
     {
         Dificulty.DOAnchorPos(new Vector2(0, -820f), 0.25f);
-        NormalLevel1.DOAnchorPos(new Vector2(0, 0), 0.25f);
+        NormalLevel1.DOAnchorPos(Vector2.zero, 0.25f);
 
     }
 
     public void Hardlvl1()
     {
         Dificulty.DOAnchorPos(new Vector2(1460, 0), 0.25f);
-        HardLevel1.DOAnchorPos(new Vector2(0,0), 0.25f);
+        HardLevel1.DOAnchorPos(Vector2.zero, 0.25f);
 
     }
 
