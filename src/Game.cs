@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using SimpleJSON;
 using GoogleMobileAds.Api;
-using UnityEngine.SceneManagement;
 using System;
 
 public partial class Game : MonoBehaviour {

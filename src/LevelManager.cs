@@ -1,5 +1,3 @@
-using DG.Tweening;
-using System.Security.Cryptography;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

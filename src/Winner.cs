@@ -1,5 +1,3 @@
-using UnityEngine;
-
 public class Winner
 {
     public static bool puzzleHasSolved = false;
